@@ -72,7 +72,7 @@ namespace WPFData
         /// </summary>
         public static int HRESULT_FROM_WIN32(int x)
         {
-            if (0 <= x)
+            if (0 < x)
                 return MAKE_HRESULT(true, 7 /*Win32*/, x);
             else
                 return x;
