@@ -17,6 +17,11 @@ namespace WPFData
 
     public event PropertyChangedEventHandler PropertyChanged;
     /// <summary>
+    /// Held while Refresh or RefreshSerialNumberData updates the data, so two updates never write
+    /// the fields at the same time.
+    /// </summary>
+    static readonly object m_oUpdateLock = new object();
+    /// <summary>
     /// Built once, when the type is first used. The constructor runs a full UpdateData on whichever
     /// thread first touches the type. No handler can be attached yet, so that first fill raises no
     /// PropertyChanged events.
@@ -835,8 +840,9 @@ namespace WPFData
     public static void Refresh()
     {
       // UpdateData runs on a new thread, so every PropertyChanged it raises fires on that thread,
-      // not the UI thread. The call returns before any value is updated.
-      Thread t = new Thread(ProgramData.Current.UpdateData);
+      // not the UI thread. The call returns before any value is updated, and a second Refresh
+      // waits for the first one's UpdateData to finish.
+      Thread t = new Thread(() => { lock (m_oUpdateLock) ProgramData.Current.UpdateData(); });
       t.Start();
     }
 
@@ -845,8 +851,10 @@ namespace WPFData
     /// </summary>
     public static void RefreshSerialNumberData()
     {
-      // This runs on the calling thread, and the forced server check finishes before it returns.
-      ProgramData.Current.UpdateSerialData(true);
+      // This runs on the calling thread, after any running Refresh, and the forced server check
+      // finishes before it returns.
+      lock (m_oUpdateLock)
+        ProgramData.Current.UpdateSerialData(true);
     }
 
     /// <summary>
