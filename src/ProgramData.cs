@@ -53,7 +53,7 @@ namespace WPFData
     DateTime m_dtTrialEndOn;
     bool m_bIsTrial;
     bool m_bIsAutoRenewalOn;
-    bool m_bIsSubskriptionStateKnown;
+    bool m_bIsSubscriptionStateKnown;
     int m_iSubDaysLeft;
     DateTime m_dtSubscriptionEndOn;
     bool m_bIsAuthenticated;
@@ -459,13 +459,13 @@ namespace WPFData
     /// </summary>
     public bool IsSubscriptionStateKnown
     {
-      get { return m_bIsSubskriptionStateKnown; }
+      get { return m_bIsSubscriptionStateKnown; }
       private set 
       {
-        if (m_bIsSubskriptionStateKnown == value)
+        if (m_bIsSubscriptionStateKnown == value)
           return;
         
-        m_bIsSubskriptionStateKnown = value;
+        m_bIsSubscriptionStateKnown = value;
         OnPropertyChanged("IsSubscriptionStateKnown");
       }
     }
