@@ -742,11 +742,11 @@ namespace WPFData
 
       // Stays DateTime.MinValue when the monitor reports 0 or a negative time, which stands for no
       // scan recorded.
-      DateTime utcDate = DateTime.MinValue;
+      DateTime dtLastScanRun = DateTime.MinValue;
       long nTimeInSeconds = StatusMonitor.LastScanRunTime();
       if (nTimeInSeconds > 0)
-        utcDate = new DateTime(1970, 1, 1, 0, 0, 0, 0).AddSeconds(nTimeInSeconds).ToLocalTime();
-      LastScanRun = utcDate;
+        dtLastScanRun = new DateTime(1970, 1, 1, 0, 0, 0, 0).AddSeconds(nTimeInSeconds).ToLocalTime();
+      LastScanRun = dtLastScanRun;
 
       UpdateSerialData(false);
 
