@@ -63,7 +63,7 @@ namespace WPFData
         /// </summary>
         public static int MAKE_HRESULT(bool severe, int facility, int code)
         {
-            return (((severe) ? unchecked((int)0x80000000) : 0) | ((int)facility << 16) | ((int)(code)));
+            return (((severe) ? unchecked((int)0x80000000) : 0) | (facility << 16) | code);
         }
 
         /// <summary>
