@@ -685,7 +685,7 @@ namespace WPFData
         IsNotAuthenticated = false;
         IsScanNeeded = false;
         IsTrial = false;
-        LastScanRun = DateTime.Now.AddDays(-5); ;
+        LastScanRun = DateTime.Now.AddDays(-5);
         MaintenancePercentage = 0;
         OptimizationPercentage = .5;
         ProblemsCount = 10;
@@ -928,7 +928,7 @@ namespace WPFData
           {
             // Allocate pinned memory in the managed heap for our structure  
             ptrManagedData = GCHandle.Alloc(sTime, GCHandleType.Pinned);
-            // Get the address of this memory as an i
+            // Get the address of this memory as an IntPtr
             startTime = ptrManagedData.AddrOfPinnedObject();
           }
         }
